@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Direction to walk along a path.
+/// </summary>
+public enum FollowPathDirection{
+	Forward,
+	Backwards
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Reasons registration can fail.
+/// </summary>
+public enum RegistrationError{
+	Timeout,
+	UsernameTaken,
+	WrongVersion,
+	Other,
+	
+}
