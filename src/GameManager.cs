@@ -311,7 +311,7 @@ public class GameManager : MonoBehaviour
         }
         // Only unknown errors re-enable the register menu. A wrong-version error leaves it
         // disabled.
-        if (registrationError == RegistrationError.Unknown)
+        if (registrationError == RegistrationError.Other)
         {
             _uiManagerInstance.EnableRegisterMenu();
         }

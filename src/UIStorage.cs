@@ -40,10 +40,9 @@ public class UIStorage : MonoBehaviour
 		TweenToPosition();
 		SetDropdownItems();
 		SelectedItemText.text = LanguageManager.GetTextInCurrentLanguage(GetDepartmentFromInt(DepartmentSelection.value) + "Department");
-		// Casts the dropdown index straight to CarMaintenance with no skip after the third entry,
-		// unlike UIShop, so indices from 3 upward select a different CarMaintenance value than the
-		// shop does.
-		DisplayItems(GameManager.Instance.GetPlayerItems(), (CarMaintenance) DepartmentSelection.value);
+		// Dropdown index maps to CarMaintenance as in UIShop, skipping GasPump after the third entry:
+		// indices 0-2 cast directly, index 3 becomes value 4, and index 6 becomes value 7.
+		DisplayItems(GameManager.Instance.GetPlayerItems(), (DepartmentSelection.value < 3 ? (CarMaintenance) DepartmentSelection.value : (CarMaintenance) (DepartmentSelection.value + 1)));
 	}
 
 	public void OnDisable()
@@ -120,7 +119,7 @@ public class UIStorage : MonoBehaviour
 	{
 		// Rows are destroyed before the new department's items are added, so none pile up.
 		ClearAllItems();
-		DisplayItems(GameManager.Instance.GetPlayerItems(), (CarMaintenance)DepartmentSelection.value);
+		DisplayItems(GameManager.Instance.GetPlayerItems(), (DepartmentSelection.value < 3 ? (CarMaintenance) DepartmentSelection.value : (CarMaintenance) (DepartmentSelection.value + 1)));
 	}
 
 	void ClearAllItems()
