@@ -7,9 +7,9 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The scene. Top-down layout (x, z): cars come from the main spawner at (-60, 0) along the entry
-/// road z = 0, turn north into their bay at z = 10 (bays at x = -35 + 10 i), back up a little, then
-/// drive out north to their own exit lane (z = 37 for the first bay down to 16 for the last) and
-/// east off the map, so no two paths cross. Pass-by cars use z = 0 (eastwards, main spawner) and
+/// road z = 0, turn slowly north into their bay at z = 10 (bays at x = -35 + 10 i), back up a
+/// little, then drive out north to their own exit lane (z = 37 for the first bay down to 16 for the
+/// last) and east off the map, so no two paths cross. Pass-by cars use z = 0 (eastwards, main spawner) and
 /// z = -8 (westwards, secondary spawner). Idle workers wait west of the bays, the shared dispose
 /// area is east of them, oil leaks appear south of the roads.
 /// </summary>
@@ -387,9 +387,15 @@ static class Scene
         Anchor(name, go.transform);
 
         float lane = 16 + 3 * (Sections.Length - 1 - i);
+        // In: along the road from the spawn point, then a slow turn into the bay (another ease, so
+        // another move: a car close behind waits at the corner until it is clear).
+        CarPath park = Path(name + "TurnIn", go.transform, FollowPathDirection.Forward, bay);
+        park.EaseType = iTween.EaseType.easeInOutQuad;
+        park.Duration = 3;
         dep.PathIn = new List<CarPath>
         {
-            Path(name + "PathIn", go.transform, FollowPathDirection.Forward, new Vector3(bay.x, 0, 0), bay),
+            Path(name + "Road", go.transform, FollowPathDirection.Forward, new Vector3(bay.x, 0, 0)),
+            park,
         };
         CarPath back = Path(name + "BackUp", go.transform, FollowPathDirection.Backwards, new Vector3(bay.x, 0, BayZ - 2));
         back.Duration = 1; // reversing is slow
@@ -398,8 +404,8 @@ static class Scene
             back,
             Path(name + "DriveOff", go.transform, FollowPathDirection.Forward, new Vector3(bay.x, 0, lane), new Vector3(62, 0, lane)),
         };
-        // PathIn's first leg starts at the spawn point.
-        dep.PathIn[0].Duration += (bay.x + 60) / CarSpeed;
+        // The road leg starts at the spawn point.
+        dep.PathIn[0].Duration = (bay.x + 60) / CarSpeed;
         dep.PathOut[1].Duration = (lane - BayZ + 2 + 62 - bay.x) / CarSpeed;
 
         dep.Steps = new List<SequenceStep>();
@@ -465,7 +471,7 @@ static class Scene
         mainGo.transform.rotation = Quaternion.LookRotation(Vector3.right);
         MainCarSpawner main = mainGo.AddComponent<MainCarSpawner>();
         main.CarPrefab = car;
-        main.SpawnInterval = 3;
+        main.SpawnInterval = 1.5f;
         // A car may not set off for a bay while the bay's last car is still driving out.
         main.MoveRestrictions = new List<MoveRestriction>();
         foreach (CarMaintenance s in Sections)

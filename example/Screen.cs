@@ -320,7 +320,7 @@ static class ScreenView
         {
             foreach (Selectable s in t.GetComponents<Selectable>())
             {
-                if (Name(s) == x)
+                if (Name(s) == x && place == null)
                 {
                     return s;
                 }
