@@ -25,7 +25,7 @@ namespace UnityEngine
                 var list = new List<FieldInfo>();
                 foreach (var t in chain)
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsNotSerialized && !f.IsInitOnly
+                        if ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly
                             && IsSerializable(f.FieldType, true))
                             list.Add(f);
                 return FieldCache[type] = list.ToArray();
@@ -48,7 +48,7 @@ namespace UnityEngine
         public static bool IsSerializableObject(Type t) =>
             !t.IsAbstract && !t.IsInterface && !t.IsPrimitive && !t.IsEnum && t != typeof(string) && !typeof(Delegate).IsAssignableFrom(t)
             && !typeof(Object).IsAssignableFrom(t) && Nullable.GetUnderlyingType(t) == null
-            && (t.IsSerializable || typeof(Events.UnityEventBase).IsAssignableFrom(t))
+            && (t.IsDefined(typeof(SerializableAttribute), false) || typeof(Events.UnityEventBase).IsAssignableFrom(t))
             && !(t.Namespace != null && t.Namespace.StartsWith("System"));
 
         /// <summary>A new instance with its field initializers (uninitialized when there is no parameterless constructor).</summary>
