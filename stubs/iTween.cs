@@ -143,25 +143,10 @@ public class iTween : MonoBehaviour
         }
     }
 
-    /// <summary>Ends every tween.</summary>
-    public static void Stop()
-    {
-        foreach (iTween tween in TweensOf(null, true))
-        {
-            tween.End();
-        }
-    }
-
-    /// <summary>The number of running tweens on the object.</summary>
-    public static int Count(GameObject target)
-    {
-        return TweensOf(target).Count;
-    }
-
-    static List<iTween> TweensOf(GameObject target, bool all = false)
+    static List<iTween> TweensOf(GameObject target)
     {
         _tweens.RemoveAll(t => t == null || t._done);
-        return _tweens.FindAll(t => all || (target != null && t.gameObject == target));
+        return _tweens.FindAll(t => target != null && t.gameObject == target);
     }
 
     static EaseType ToEaseType(object value)

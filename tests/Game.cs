@@ -58,14 +58,14 @@ public sealed class Device : IDisposable
 public sealed record Control(int N, string Name, string Label, bool Selected, string Over);
 
 /// <summary>A `car:` line: "ID at X,Z" and " in SECTION bay" while it stands in a bay.</summary>
-public sealed record Car(string Id, double X, double Z, string Bay)
+public sealed record SeenCar(string Id, double X, double Z, string Bay)
 {
-    public static Car Parse(string line)
+    public static SeenCar Parse(string line)
     {
         string[] w = line.Split(' ');
         string[] xz = w[2].Split(',');
         System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
-        return new Car(w[0], double.Parse(xz[0], inv), double.Parse(xz[1], inv), w.Length > 4 ? w[4] : null);
+        return new SeenCar(w[0], double.Parse(xz[0], inv), double.Parse(xz[1], inv), w.Length > 4 ? w[4] : null);
     }
 }
 
@@ -74,7 +74,7 @@ public sealed class Screen
 {
     static readonly Regex ControlLine = new Regex("^(\\d+)\\. (\\S+) \"(.*)\"( \\[selected\\])?( over (\\S+))?$");
     public readonly List<string> Texts = new(), Bars = new(), Roofs = new(), Workers = new();
-    public readonly List<Car> Cars = new();
+    public readonly List<SeenCar> Cars = new();
     public readonly List<Control> Controls = new();
     public readonly string Raw;
 
@@ -88,7 +88,7 @@ public sealed class Screen
             else if (l.StartsWith("bar: ")) Bars.Add(l.Substring(5));
             else if (l.StartsWith("roof: ")) Roofs.Add(l.Substring(6));
             else if (l.StartsWith("worker: ")) Workers.Add(l.Substring(8));
-            else if (l.StartsWith("car: ")) Cars.Add(Car.Parse(l.Substring(5)));
+            else if (l.StartsWith("car: ")) Cars.Add(SeenCar.Parse(l.Substring(5)));
             else if (m.Success) Controls.Add(new Control(int.Parse(m.Groups[1].Value), m.Groups[2].Value, m.Groups[3].Value, m.Groups[4].Success, m.Groups[6].Success ? m.Groups[6].Value : null));
         }
     }

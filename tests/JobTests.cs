@@ -641,12 +641,12 @@ public class WorldJobs
         for (double t = 0; t <= 600; t += 5)
         {
             Screen s = g.Wait(5).Show();
-            foreach (Car c in s.Cars)
+            foreach (SeenCar c in s.Cars)
             {
                 seen[c.Id] = seen.TryGetValue(c.Id, out var span) ? (span.first, t) : (t, t);
                 if (c.Bay != null) bays.Add(c.Bay);
                 Assert.InRange(c.X, -62.5, 62.5); // pass-by and leaving cars vanish at the edges
-                foreach (Car o in s.Cars.Where(o => string.CompareOrdinal(o.Id, c.Id) > 0))
+                foreach (SeenCar o in s.Cars.Where(o => string.CompareOrdinal(o.Id, c.Id) > 0))
                     Assert.True(System.Math.Abs(o.X - c.X) + System.Math.Abs(o.Z - c.Z) > 0.5, "cars " + c.Id + " and " + o.Id + " overlap\n" + s.Raw);
             }
         }

@@ -5,23 +5,9 @@ using UnityEngine;
 
 namespace UnityEngine.UI
 {
-    /// <summary>Base of every drawn UI element: a color and whether it catches clicks.</summary>
+    /// <summary>Base of every drawn UI element.</summary>
     public abstract class Graphic : MonoBehaviour
     {
-        [SerializeField] protected Color m_Color = Color.white;
-        public bool raycastTarget = true;
-
-        public virtual Color color
-        {
-            get { return m_Color; }
-            set { m_Color = value; }
-        }
-
-        /// <summary>As Unity's UIBehaviour.IsActive: active in the hierarchy and enabled.</summary>
-        public virtual bool IsActive()
-        {
-            return isActiveAndEnabled;
-        }
     }
 
     public abstract class MaskableGraphic : Graphic
@@ -32,7 +18,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         [SerializeField] protected string m_Text = string.Empty;
-        public int fontSize = 14;
 
         public virtual string text
         {

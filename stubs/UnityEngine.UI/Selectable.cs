@@ -71,16 +71,10 @@ namespace UnityEngine.UI
         {
         }
 
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
         public Text textComponent;
         public Graphic placeholder;
         public int characterLimit;
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
         [SerializeField] protected string m_Text = string.Empty;
 
         public string text
@@ -139,12 +133,6 @@ namespace UnityEngine.UI
             {
                 this.text = text;
             }
-
-            public OptionData(string text, Sprite image)
-            {
-                this.text = text;
-                this.image = image;
-            }
         }
 
         [Serializable]
@@ -201,28 +189,6 @@ namespace UnityEngine.UI
                 captionImage.sprite = data != null ? data.image : null;
             }
         }
-
-        public void ClearOptions()
-        {
-            m_Options.Clear();
-            m_Value = 0;
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<string> options)
-        {
-            foreach (string option in options)
-            {
-                m_Options.Add(new OptionData(option));
-            }
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<OptionData> options)
-        {
-            m_Options.AddRange(options);
-            RefreshShownValue();
-        }
     }
 
     /// <summary>A bar whose value stays between minValue and maxValue.</summary>
@@ -237,18 +203,6 @@ namespace UnityEngine.UI
         [SerializeField] protected float m_MinValue = 0f;
         [SerializeField] protected float m_MaxValue = 1f;
         [SerializeField] protected float m_Value;
-
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set { m_MinValue = value; Set(m_Value); }
-        }
-
-        public float maxValue
-        {
-            get { return m_MaxValue; }
-            set { m_MaxValue = value; Set(m_Value); }
-        }
 
         public float value
         {

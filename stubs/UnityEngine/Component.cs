@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Component and UnityEngine.Behaviour (enabled, with OnEnable/OnDisable).
-using System;
 
 namespace UnityEngine
 {
@@ -16,18 +15,11 @@ namespace UnityEngine
             get => (object)_gameObject != null ? _gameObject.name : base.name;
             set { if ((object)_gameObject != null) _gameObject.name = value; else base.name = value; }
         }
-        public string tag { get => _gameObject.tag; set => _gameObject.tag = value; }
-        public bool CompareTag(string t) => _gameObject.tag == t;
 
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            _gameObject.SendMessage(methodName, value, options);
-        public void SendMessage(string methodName, SendMessageOptions options) => _gameObject.SendMessage(methodName, null, options);
     }
 
     public class Behaviour : Component

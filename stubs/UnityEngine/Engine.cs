@@ -190,11 +190,8 @@ namespace UnityEngine
         public static float time => (float)Engine.TimeNow;
         public static float deltaTime => (float)Engine.DeltaTime;
         public static float unscaledDeltaTime => Engine.FrameLength;
-        public static float unscaledTime => realtimeSinceStartup;
         /// <summary>Frames times FrameLength: deterministic, not the wall clock.</summary>
         public static float realtimeSinceStartup => Engine.Frame * Engine.FrameLength;
-        public static int frameCount => Engine.Frame;
         public static float timeScale { get => Engine.Scale; set => Engine.Scale = Math.Max(0f, value); }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
     }
 }

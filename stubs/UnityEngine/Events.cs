@@ -8,8 +8,6 @@ using System.Reflection;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     [Serializable]
     public class PersistentCall
@@ -27,9 +25,6 @@ namespace UnityEngine.Events
         /// with the event's argument when it takes one parameter, without when it takes none.</summary>
         public void AddPersistentListener(Object target, string methodName) =>
             m_PersistentCalls.Add(new PersistentCall { Target = target, MethodName = methodName });
-        public int GetPersistentEventCount() => m_PersistentCalls.Count;
-        public Object GetPersistentTarget(int index) => m_PersistentCalls[index].Target;
-        public string GetPersistentMethodName(int index) => m_PersistentCalls[index].MethodName;
 
         protected void InvokePersistent(object[] args)
         {
@@ -55,8 +50,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> _calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => _calls.Add(call);
-        public void RemoveListener(UnityAction call) => _calls.Remove(call);
-        public void RemoveAllListeners() => _calls.Clear();
         public void Invoke()
         {
             InvokePersistent(Array.Empty<object>());
@@ -67,14 +60,6 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        readonly List<UnityAction<T0>> _calls = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) => _calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => _calls.Remove(call);
-        public void RemoveAllListeners() => _calls.Clear();
-        public void Invoke(T0 arg0)
-        {
-            InvokePersistent(new object[] { arg0 });
-            foreach (var c in _calls.ToArray()) Safe(() => c(arg0));
-        }
+        public void Invoke(T0 arg0) => InvokePersistent(new object[] { arg0 });
     }
 }

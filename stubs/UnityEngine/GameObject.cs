@@ -13,7 +13,6 @@ namespace UnityEngine
         bool _activeSelf = true;
         internal bool _prefabRoot;
 
-        public GameObject() : this("New Game Object", false) { }
         public GameObject(string name) : this(name, false) { }
         public GameObject(string name, params Type[] components) : this(name, false)
         {
@@ -28,7 +27,6 @@ namespace UnityEngine
 
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool CompareTag(string t) => tag == t;
         public Transform transform => (Transform)Components[0];
         public GameObject gameObject => this;
         public bool activeSelf => _activeSelf;
@@ -59,23 +57,12 @@ namespace UnityEngine
             return list;
         }
 
-        public static GameObject Find(string name) =>
-            Engine.SceneObjects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
-
         // ---- components ----
         public Component GetComponent(Type type) => Components.FirstOrDefault(c => !c._destroyed && type.IsInstanceOfType(c));
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public T[] GetComponents<T>() => Components.Where(c => !c._destroyed).OfType<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) =>
-            All(includeInactive).FirstOrDefault(c => type.IsInstanceOfType(c));
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => All(includeInactive).OfType<T>().ToArray();
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.parent)
-                if (t.gameObject.activeInHierarchy) { var c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
-            return default;
-        }
         // Skips objects switched off themselves (activeSelf) and all below them, but not the state of
         // the ancestors above this object: UIMessage.SetContent reads a button's Text while its panel is
         // still hidden, which the game expects to work.
@@ -111,7 +98,6 @@ namespace UnityEngine
         }
 
         // ---- messages ----
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         /// <summary>Calls the method (any visibility, inherited too) on every script of this object.</summary>
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {

@@ -8,10 +8,6 @@ namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
     /// <summary>AddComponent adds the named components first when the object lacks them.</summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -19,8 +15,6 @@ namespace UnityEngine
     {
         public Type m_Type0, m_Type1, m_Type2;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
     }
 
     public static class Screen
@@ -50,21 +44,14 @@ namespace UnityEngine
     public class AudioListener : Behaviour
     {
         public static bool pause { get; set; }
-        public static float volume { get; set; } = 1f;
     }
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public float volume = 1f;
         public float pitch = 1f;
-        bool _playing;
 
-        public bool isPlaying => _playing;
-        public void Play() => _playing = clip != null;
-        public void Stop() => _playing = false;
         public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
     public class AnimationState
@@ -74,11 +61,10 @@ namespace UnityEngine
         public bool enabled;
     }
 
-    /// <summary>Keeps which clips play; states are made on demand, so animation["x"] is never null.</summary>
+    /// <summary>States are made on demand, so animation["x"] is never null.</summary>
     public class Animation : Behaviour
     {
         readonly Dictionary<string, AnimationState> _states = new Dictionary<string, AnimationState>();
-        readonly HashSet<string> _playing = new HashSet<string>();
 
         public AnimationState this[string name]
         {
@@ -88,14 +74,9 @@ namespace UnityEngine
                 return s;
             }
         }
-        public bool isPlaying => _playing.Count > 0;
-        public bool IsPlaying(string name) => _playing.Contains(name);
-        public bool Play() => true;
-        public bool Play(string name) { _playing.Clear(); _playing.Add(name); this[name].enabled = true; return true; }
+        public bool Play(string name) { this[name].enabled = true; return true; }
         public void CrossFade(string name) => Play(name);
-        public void CrossFade(string name, float fadeLength) => Play(name);
-        public void Stop() => _playing.Clear();
-        public void Stop(string name) => _playing.Remove(name);
+        public void Stop(string name) { }
     }
 
     public class Material : Object
@@ -108,12 +89,9 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        [SerializeField] bool m_Enabled = true;
         [SerializeField] Material m_Material;
         bool _ownMaterial;
 
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public Material sharedMaterial { get => m_Material; set { m_Material = value; _ownMaterial = false; } }
         /// <summary>This renderer's own instance of its material, made on first use.</summary>
         public Material material
         {
@@ -137,21 +115,15 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] _bytes;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { _bytes = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { _bytes = bytes; }
         public string text => System.Text.Encoding.UTF8.GetString(_bytes).TrimStart('\uFEFF');
-        public byte[] bytes => _bytes;
         public override string ToString() => text;
     }
 
     /// <summary>Editor drawing: nothing is drawn.</summary>
     public static class Gizmos
     {
-        public static Color color { get; set; } = Color.white;
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 
     public static class GUI

@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -32,8 +31,6 @@ namespace UnityEngine
         class InvokeCall { public MonoBehaviour Owner; public string Method; public double Due; public int Frame; }
         static readonly List<InvokeCall> Invokes = new List<InvokeCall>();
         const double Eps = 1e-5;
-
-        public static void print(object message) => Debug.Log(message);
 
         // ---- coroutines ----
         /// <summary>Runs the body at once up to its first yield, as Unity does.</summary>
@@ -86,8 +83,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) { foreach (var c in Coroutines) if (c.Owner == (object)this && c.Name == methodName) c.Done = true; }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in Coroutines) if (c.Owner == (object)this && c.Routine == routine) c.Done = true; }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Done = true; }
         public void StopAllCoroutines() { foreach (var c in Coroutines) if (c.Owner == (object)this) c.Done = true; }
 
         // ---- Invoke ----
@@ -96,8 +91,6 @@ namespace UnityEngine
             Invokes.Add(new InvokeCall { Owner = this, Method = methodName, Due = Engine.TimeNow + time, Frame = Engine.Frame });
         public void CancelInvoke() => Invokes.RemoveAll(i => i.Owner == (object)this);
         public void CancelInvoke(string methodName) => Invokes.RemoveAll(i => i.Owner == (object)this && i.Method == methodName);
-        public bool IsInvoking() => Invokes.Any(i => i.Owner == (object)this);
-        public bool IsInvoking(string methodName) => Invokes.Any(i => i.Owner == (object)this && i.Method == methodName);
 
         /// <summary>Engine.Step: resumes coroutines whose wait is over, then fires due Invokes.</summary>
         internal static void RunCoroutinesAndInvokes()

@@ -7,24 +7,18 @@ namespace UnityEngine
     public class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f;
-        public float angularSpeed = 120f;
-        public float stoppingDistance;
         public bool updateRotation = true;
 
         Vector3 _destination;
         bool _hasPath;
 
         public bool isStopped { get; set; }
-        public bool hasPath => _hasPath;
-        public bool pathPending => false;
         public NavMeshPathStatus pathStatus => NavMeshPathStatus.PathComplete;
         public Vector3 destination { get => _hasPath ? _destination : transform.position; set => SetDestination(value); }
         /// <summary>Straight-line distance to the destination; 0 when there is none.</summary>
         public float remainingDistance => _hasPath ? Vector3.Distance(transform.position, _destination) : 0f;
 
         public bool SetDestination(Vector3 target) { _destination = target; _hasPath = true; return true; }
-        public void ResetPath() => _hasPath = false;
-        public bool Warp(Vector3 position) { transform.position = position; _hasPath = false; return true; }
 
         void Update()
         {
@@ -37,8 +31,5 @@ namespace UnityEngine
         }
     }
 
-    public class NavMeshObstacle : Behaviour
-    {
-        public bool carving;
-    }
+    public class NavMeshObstacle : Behaviour { }
 }

@@ -2,7 +2,6 @@
 // Instantiate (a serializer-like deep copy of a hierarchy) and Destroy (at the end of the frame).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -19,8 +18,6 @@ namespace UnityEngine
         public virtual string name { get => _name; set => _name = value ?? ""; }
         public int GetInstanceID() => _id;
         public HideFlags hideFlags { get; set; }
-        /// <summary>There is only one scene, so nothing to keep across loads.</summary>
-        public static void DontDestroyOnLoad(Object target) { }
         public override string ToString() => name + " (" + GetType().Name + ")";
 
         // A destroyed object equals null and is false, as in Unity.
@@ -43,40 +40,11 @@ namespace UnityEngine
             if (obj is Transform) { Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead."); return; }
             Engine.PendingDestroy.Add(obj);
         }
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj)) return;
-            if (obj is GameObject go) Engine.DestroyNow(go);
-            else if (obj is Component c) Engine.DestroyNow(c);
-            else obj._destroyed = true;
-        }
-
-        public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            var list = new List<T>();
-            foreach (var go in Engine.SceneObjects)
-            {
-                if (!go.activeInHierarchy) continue;
-                if (go is T g) list.Add(g);
-                foreach (var c in go.Components) if (c is T t && !c._destroyed) list.Add(t);
-            }
-            return list.ToArray();
-        }
 
         // ---- Instantiate ----
-        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, false, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Clone(original, parent, worldPositionStays, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)Clone(original, null, false, (position, rotation));
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Clone(original, parent, true, (position, rotation));
-        public static Object Instantiate(Object original) => Clone(original, null, false, null);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null);
+        public static T Instantiate<T>(T original) where T : Object => (T)Clone(original);
 
-        static Object Clone(Object original, Transform parent, bool worldStays, (Vector3, Quaternion)? pose)
+        static Object Clone(Object original)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -94,14 +62,7 @@ namespace UnityEngine
                 if (pair.Key is Component from && !(from is Transform))
                     Serialization.CopyFields(from, pair.Value, map);
             root.name = src.name + "(Clone)";
-            Transform t = root.transform;
-            t.SetLocal(src.transform.position, src.transform.rotation, src.transform.localScale);
-            if (pose.HasValue) t.SetLocal(pose.Value.Item1, pose.Value.Item2, t.localScale);
-            if (parent != null)
-            {
-                if (worldStays) t.AttachSilently(parent, true);
-                else { t.AttachSilently(parent, false); if (!pose.HasValue) t.SetLocal(src.transform.localPosition, src.transform.localRotation, t.localScale); }
-            }
+            root.transform.SetLocal(src.transform.position, src.transform.rotation, src.transform.localScale);
             // A clone of an active original wakes at once: Awake for all, then OnEnable for all.
             if (root.Live) Engine.Wake(root.Subtree());
             return map[original];

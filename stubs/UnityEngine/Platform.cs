@@ -16,11 +16,8 @@ namespace UnityEngine
             lock (Lock) { Console.Out.WriteLine("[" + kind + "] " + (message ?? "Null")); Console.Out.Flush(); }
         }
         public static void Log(object message) => Print("log", message);
-        public static void Log(object message, Object context) => Print("log", message);
         public static void LogWarning(object message) => Print("warning", message);
-        public static void LogWarning(object message, Object context) => Print("warning", message);
         public static void LogError(object message) => Print("error", message);
-        public static void LogError(object message, Object context) => Print("error", message);
         /// <summary>As Unity's console: "Type: message" and the stack trace.</summary>
         public static void LogException(Exception e)
         {
@@ -28,12 +25,7 @@ namespace UnityEngine
             var lines = (e.StackTrace ?? "").Split('\n').Where(l => !l.Contains(" System.Reflection.") && !l.Contains(" UnityEngine.Engine.Call("));
             Print("error", e.GetType().Name + ": " + e.Message + "\n" + string.Join("\n", lines));
         }
-        public static void LogException(Exception e, Object context) => LogException(e);
-        public static void Assert(bool condition) { if (!condition) Print("error", "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Print("error", "Assertion failed: " + message); }
     }
-
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
 
     public static class Application
     {
@@ -52,13 +44,10 @@ namespace UnityEngine
                 return _dataFolder;
             }
         }
-        public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
         public static string version
         {
             get { var v = Environment.GetEnvironmentVariable("CARWASH_VERSION"); return string.IsNullOrEmpty(v) ? "1.0" : v; }
         }
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isPlaying => true;
         /// <summary>Sets Engine.QuitRequested; the example ends the run.</summary>
         public static void Quit() => Engine.QuitRequested = true;
     }
@@ -90,13 +79,9 @@ namespace UnityEngine
 
         public static bool HasKey(string key) => S.Ints.ContainsKey(key) || S.Floats.ContainsKey(key) || S.Strings.ContainsKey(key);
         public static int GetInt(string key, int defaultValue = 0) => S.Ints.TryGetValue(key, out var v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => S.Floats.TryGetValue(key, out var v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => S.Strings.TryGetValue(key, out var v) ? v : defaultValue;
         public static void SetInt(string key, int value) { Remove(key); S.Ints[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { Remove(key); S.Floats[key] = value; Save(); }
         public static void SetString(string key, string value) { Remove(key); S.Strings[key] = value ?? ""; Save(); }
-        public static void DeleteKey(string key) { Remove(key); Save(); }
-        public static void DeleteAll() { _store = new Store(); Save(); }
         public static void Save()
         {
             var tmp = FilePath + ".tmp";
@@ -126,7 +111,6 @@ namespace UnityEngine
     {
         /// <summary>A TextAsset from the first file named &lt;path&gt;.* under &lt;AppContext.BaseDirectory&gt;/Resources; null when missing.</summary>
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path) => Load(path, typeof(TextAsset));
         public static Object Load(string path, Type type)
         {
             if (!type.IsAssignableFrom(typeof(TextAsset))) return null;

@@ -1,15 +1,8 @@
 // Stand-in for UnityEngine.SceneManagement: one scene, the one Engine.LoadScene builds.
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name => "Main";
-        public int buildIndex => 0;
-        public bool isLoaded => true;
-    }
-
+    // Nothing calls into it; the type keeps the namespace, which GameManager.cs imports.
     public static class SceneManager
     {
-        public static Scene GetActiveScene() => new Scene();
     }
 }

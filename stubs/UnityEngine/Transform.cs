@@ -1,12 +1,11 @@
 // Stand-in for UnityEngine.Transform and RectTransform: hierarchy, sibling order, local and world pose
 // (world = parent.position + parent.rotation * localPosition; scale is not applied to children).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Vector3 _localPosition;
         Quaternion _localRotation = Quaternion.identity;
@@ -18,7 +17,6 @@ namespace UnityEngine
         public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
         public int childCount => _children.Count;
         public Transform GetChild(int index) => _children[index];
-        public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 
         public void SetParent(Transform p) => SetParent(p, true);
         /// <summary>Moving under a prefab root or out of one moves the object out of or into the scene.</summary>
@@ -47,22 +45,7 @@ namespace UnityEngine
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
         }
 
-        /// <summary>A child by name, or by a path of names separated by '/'.</summary>
-        public Transform Find(string path)
-        {
-            var t = this;
-            foreach (var part in path.Split('/'))
-            {
-                Transform next = null;
-                foreach (var c in t._children) if (c.gameObject.name == part) { next = c; break; }
-                if (next == null) return null;
-                t = next;
-            }
-            return t;
-        }
-
         public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
-        public Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
         public Vector3 localScale { get => _localScale; set => _localScale = value; }
         public Vector3 position
         {
@@ -74,12 +57,7 @@ namespace UnityEngine
             get => _parent == null ? _localRotation : _parent.rotation * _localRotation;
             set => _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => _localRotation.eulerAngles; set => _localRotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
-        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
 
         internal void SetLocal(Vector3 pos, Quaternion rot, Vector3 scale) { _localPosition = pos; _localRotation = rot; _localScale = scale; }
