@@ -22,38 +22,24 @@ public static class LanguageManager
 		}
 	}
 
-	/// <summary>
-	/// An index outside the Language enum falls back to English.
-	/// </summary>
 	public static void SetLanguage(int lang)
 	{
-		if (!Enum.IsDefined(typeof(Language), lang))
-		{
-			Debug.LogWarning("Unknown language index " + lang + ", using English");
-			lang = (int)Language.English;
-		}
 		_currentLanguage = (Language)lang;
 	}
 
 	/// <summary>
-	/// A missing key logs a warning and returns the key itself; an empty translation falls back to
-	/// the English text.
+	/// A missing key logs a warning and returns the key itself.
 	/// </summary>
 	public static string GetTextInCurrentLanguage(string key)
 	{
 		LoadTexts();
 		string[] texts;
-		if (key == null || !_texts.TryGetValue(key, out texts))
+		if (!_texts.TryGetValue(key, out texts))
 		{
 			Debug.LogWarning("No text for key " + key);
 			return key;
 		}
-		int index = (int)_currentLanguage;
-		if (index < texts.Length && !string.IsNullOrEmpty(texts[index]))
-		{
-			return texts[index];
-		}
-		return texts[(int)Language.English];
+		return texts[(int)_currentLanguage];
 	}
 
 	private static void LoadTexts()
@@ -63,13 +49,7 @@ public static class LanguageManager
 			return;
 		}
 		_texts = new Dictionary<string, string[]>();
-		TextAsset asset = Resources.Load<TextAsset>(TextsResourceName);
-		if (asset == null)
-		{
-			Debug.LogError("Could not load the texts resource " + TextsResourceName);
-			return;
-		}
-		string[] lines = asset.text.Split('\n');
+		string[] lines = Resources.Load<TextAsset>(TextsResourceName).text.Split('\n');
 		// The first line is the header naming the columns.
 		for (int i = 1; i < lines.Length; i++)
 		{
@@ -81,11 +61,7 @@ public static class LanguageManager
 			string[] columns = line.Split('\t');
 			string[] texts = new string[columns.Length - 1];
 			Array.Copy(columns, 1, texts, 0, texts.Length);
-			if (texts.Length == 0)
-			{
-				continue;
-			}
-			_texts[columns[0].Trim()] = texts;
+			_texts[columns[0]] = texts;
 		}
 	}
 }

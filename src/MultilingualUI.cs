@@ -16,10 +16,7 @@ public abstract class MultilingualUI : MonoBehaviour
 
 	protected virtual void Awake()
 	{
-		if (!_instances.Contains(this))
-		{
-			_instances.Add(this);
-		}
+		_instances.Add(this);
 	}
 
 	protected virtual void OnDestroy()
@@ -28,18 +25,12 @@ public abstract class MultilingualUI : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Calls SetText on every live instance; destroyed ones are dropped from the list.
+	/// Calls SetText on every live instance.
 	/// </summary>
 	public static void UpdateTexts()
 	{
-		List<MultilingualUI> instances = new List<MultilingualUI>(_instances);
-		foreach (MultilingualUI instance in instances)
+		foreach (MultilingualUI instance in _instances)
 		{
-			if (instance == null)
-			{
-				_instances.Remove(instance);
-				continue;
-			}
 			instance.SetText();
 		}
 	}

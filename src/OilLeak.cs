@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// An oil leak on the ground. Its star's clicks clear it; left alone, it disappears after its
-/// lifetime. Either way it reports to GameManager once and removes itself and its star.
+/// lifetime. Either way it reports to GameManager and removes itself and its star.
 /// </summary>
 public class OilLeak : MonoBehaviour
 {
@@ -13,24 +13,17 @@ public class OilLeak : MonoBehaviour
 
     private UILeakStar _star;
     private int _clicks;
-    private bool _finished;
 
     internal void Initialize(UILeakStar star, float lifetime)
     {
         _star = star;
         _clicks = 0;
-        _finished = false;
         // Invoke runs on game time, so the leak waits while a question pauses the game.
         Invoke("Disappear", lifetime);
     }
 
     internal void OnClicked()
     {
-        // Clicks after the leak has ended (before the destroy takes effect) are ignored.
-        if (_finished)
-        {
-            return;
-        }
         _clicks++;
         if (_clicks < ClicksToClear)
         {
@@ -43,17 +36,12 @@ public class OilLeak : MonoBehaviour
 
     void Disappear()
     {
-        if (_finished)
-        {
-            return;
-        }
         GameManager.Instance.OnLeakDisappeared();
         Remove();
     }
 
     void Remove()
     {
-        _finished = true;
         Destroy(_star.gameObject);
         Destroy(gameObject);
     }

@@ -10,7 +10,6 @@ using UnityEngine;
 public class QuestionsManager : MonoBehaviour
 {
 	private const string QuestionsResourceName = "Questions";
-	private const string NoIcon = "none";
 
 	[Serializable]
 	private class QuestionsData
@@ -72,31 +71,18 @@ public class QuestionsManager : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// An index outside the Language enum falls back to English.
-	/// </summary>
 	public static void SetLanguage(int lang)
 	{
-		if (!Enum.IsDefined(typeof(Language), lang))
-		{
-			lang = (int)Language.English;
-		}
 		_language = (Language)lang;
 	}
 
 	/// <summary>
-	/// One of the stage's questions, picked at random, in the current language; null when the
-	/// stage has none.
+	/// One of the stage's questions, picked at random, in the current language.
 	/// </summary>
 	public QuestionSpec GetRandomStandardQuestion(CarMaintenance section, MaintenanceStage stage)
 	{
 		LoadQuestions();
-		List<QuestionData> questions;
-		if (!_stageToQuestions.TryGetValue(stage, out questions) || questions.Count == 0)
-		{
-			Debug.LogError("No question for " + section + " : " + stage);
-			return null;
-		}
+		List<QuestionData> questions = _stageToQuestions[stage];
 		QuestionData question = questions[UnityEngine.Random.Range(0, questions.Count)];
 		return ToQuestionSpec(question, (int)_language);
 	}
@@ -104,43 +90,23 @@ public class QuestionsManager : MonoBehaviour
 	private static QuestionSpec ToQuestionSpec(QuestionData data, int lang)
 	{
 		QuestionSpec spec = new QuestionSpec();
-		spec.Question = GetText(data.Question, lang);
-		spec.IconName = string.IsNullOrEmpty(data.IconName) ? NoIcon : data.IconName;
+		spec.Question = data.Question[lang];
+		spec.IconName = data.IconName;
 		spec.Answers = new List<AnswerSpec>();
-		spec.NumberOfCorrectAnswers = 0;
-		if (data.Answers != null)
+		foreach (AnswerData answerData in data.Answers)
 		{
-			foreach (AnswerData answerData in data.Answers)
+			AnswerSpec answer = new AnswerSpec();
+			answer.Text = answerData.Text[lang];
+			// The question panel tests Icon != null, so an answer without an icon gets null.
+			answer.Icon = string.IsNullOrEmpty(answerData.Icon) ? null : answerData.Icon;
+			answer.IsCorrectAnswer = answerData.Correct;
+			if (answer.IsCorrectAnswer)
 			{
-				AnswerSpec answer = new AnswerSpec();
-				answer.Text = GetText(answerData.Text, lang);
-				// The question panel tests Icon != null, so an empty icon must become null.
-				answer.Icon = string.IsNullOrEmpty(answerData.Icon) || answerData.Icon.Trim() == NoIcon ? null : answerData.Icon;
-				answer.IsCorrectAnswer = answerData.Correct;
-				if (answer.IsCorrectAnswer)
-				{
-					spec.NumberOfCorrectAnswers++;
-				}
-				spec.Answers.Add(answer);
+				spec.NumberOfCorrectAnswers++;
 			}
+			spec.Answers.Add(answer);
 		}
 		return spec;
-	}
-
-	/// <summary>
-	/// A missing or empty translation falls back to English.
-	/// </summary>
-	private static string GetText(List<string> texts, int lang)
-	{
-		if (texts == null || texts.Count == 0)
-		{
-			return string.Empty;
-		}
-		if (lang < texts.Count && !string.IsNullOrEmpty(texts[lang]))
-		{
-			return texts[lang];
-		}
-		return texts[(int)Language.English];
 	}
 
 	private static void LoadQuestions()
@@ -150,26 +116,10 @@ public class QuestionsManager : MonoBehaviour
 			return;
 		}
 		_stageToQuestions = new Dictionary<MaintenanceStage, List<QuestionData>>();
-		TextAsset asset = Resources.Load<TextAsset>(QuestionsResourceName);
-		if (asset == null)
-		{
-			Debug.LogError("Could not load the questions resource " + QuestionsResourceName);
-			return;
-		}
-		QuestionsData data = JsonUtility.FromJson<QuestionsData>(asset.text);
-		if (data == null || data.Questions == null)
-		{
-			Debug.LogError("The questions resource " + QuestionsResourceName + " holds no questions");
-			return;
-		}
+		QuestionsData data = JsonUtility.FromJson<QuestionsData>(Resources.Load<TextAsset>(QuestionsResourceName).text);
 		foreach (QuestionData question in data.Questions)
 		{
-			MaintenanceStage stage;
-			if (string.IsNullOrEmpty(question.Stage) || !Enum.TryParse(question.Stage.Trim(), out stage))
-			{
-				Debug.LogWarning("Question for unknown stage " + question.Stage);
-				continue;
-			}
+			MaintenanceStage stage = (MaintenanceStage)Enum.Parse(typeof(MaintenanceStage), question.Stage);
 			List<QuestionData> questions;
 			if (!_stageToQuestions.TryGetValue(stage, out questions))
 			{

@@ -15,10 +15,8 @@ public class SetMultilingualText : MonoBehaviour
 
 	private void Awake()
 	{
-		if (!_instances.Contains(this))
-		{
-			_instances.Add(this);
-		}
+		_text = GetComponent<Text>();
+		_instances.Add(this);
 		SetText();
 	}
 
@@ -34,30 +32,16 @@ public class SetMultilingualText : MonoBehaviour
 
 	public void SetText()
 	{
-		if (_text == null)
-		{
-			_text = GetComponent<Text>();
-		}
-		if (_text == null || string.IsNullOrEmpty(Key))
-		{
-			return;
-		}
 		_text.text = LanguageManager.GetTextInCurrentLanguage(Key);
 	}
 
 	/// <summary>
-	/// Refreshes every live label, active or not; destroyed ones are dropped from the list.
+	/// Refreshes every live label, active or not.
 	/// </summary>
 	public static void UpdateTexts()
 	{
-		List<SetMultilingualText> instances = new List<SetMultilingualText>(_instances);
-		foreach (SetMultilingualText instance in instances)
+		foreach (SetMultilingualText instance in _instances)
 		{
-			if (instance == null)
-			{
-				_instances.Remove(instance);
-				continue;
-			}
 			instance.SetText();
 		}
 	}

@@ -19,15 +19,10 @@ public class TaskProgressInfo
     }
 
     /// <summary>
-    /// Correct answers over answered ones, from 0 to 1. For example, 3 correct of 4 gives 0.75. A
-    /// task with no answers yet gives 0.
+    /// Correct answers over answered ones, from 0 to 1. For example, 3 correct of 4 gives 0.75.
     /// </summary>
     public float CorrectAnswersPercentage()
     {
-        if (QuestionsAnswered == 0)
-        {
-            return 0;
-        }
         return (float)QuestionsAnsweredCorrectly / QuestionsAnswered;
     }
 
