@@ -258,7 +258,7 @@ public class Car : MonoBehaviour
         if (_pathIndex < _pathFollowing.Count)
         {
             // The section is freed once, after the first out chunk ends while segments remain. A
-            // PathOut that merges into a single chunk never reaches this call.
+            // PathOut that merges into a single chunk frees it below, before the car is destroyed.
             if (!_informedDepartmentOfLeaving)
             {
                 _informedDepartmentOfLeaving = true;
@@ -270,6 +270,10 @@ public class Car : MonoBehaviour
         else
         {
             _carMovement = null;
+            if (!_informedDepartmentOfLeaving)
+            {
+                _departmenResponsibletForService.MakeSectionAvailable(_maintenanceNeeded);
+            }
             DoDestroy();
         }
     }

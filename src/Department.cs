@@ -189,7 +189,7 @@ public class Department : MonoBehaviour, IWorkerHandler, IActionUiController, IC
 
         // Runs the next step's first phase without a click.
         OnActionUiClicked(null);
-        _carInService.ReadyToExitGarage = true;
+        _carInService.ReadyToExitGarage = false;
     }
 
     public void OnServiceCompleted()

@@ -674,15 +674,16 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// The department must already be a key, because the indexer throws on a missing key.
-    /// Reputation is capped at MaxReputationPerDepartment, and hitting the cap returns true.
+    /// Reputation is capped at MaxReputationPerDepartment, and reaching the cap on this call returns true.
     /// </summary>
     private bool IncreaseReputationForDepartment(CarMaintenance department, int amount)
     {
+        int previousReputation = DepartmentToReputation[department];
         DepartmentToReputation[department] += amount;
-        if (DepartmentToReputation[department] > MaxReputationPerDepartment)
+        if (DepartmentToReputation[department] >= MaxReputationPerDepartment)
         {
             DepartmentToReputation[department] = MaxReputationPerDepartment;
-            return true;
+            return previousReputation < MaxReputationPerDepartment;
         }
         return false;
     }

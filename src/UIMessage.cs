@@ -37,7 +37,7 @@ public class UIMessage : MonoBehaviour {
 		_startPosition = new Vector3 (_startPosition.x
             , -(GetComponent<RectTransform>().sizeDelta.y/2), _startPosition.z);
         _finalPosition = new Vector3 (_finalPosition.x
-            , Screen.height - GetComponent<RectTransform>().sizeDelta.y / 2
+            , Screen.height + GetComponent<RectTransform>().sizeDelta.y / 2
             , _finalPosition.z);
 
         TweenToPosition ();

@@ -33,7 +33,7 @@ public class UISmallMessage : MonoBehaviour
 
 		// Use middle position to set the other two positions so that they're at height of middle one
 		_startPosition = new Vector3(_startPosition.x, -(GetComponent<RectTransform>().sizeDelta.y / 2), _startPosition.z);
-		_finalPosition = new Vector3(_finalPosition.x, Screen.height - (GetComponent<RectTransform>().sizeDelta.y / 2), _finalPosition.z);
+		_finalPosition = new Vector3(_finalPosition.x, Screen.height + (GetComponent<RectTransform>().sizeDelta.y / 2), _finalPosition.z);
 		iTween.Stop(gameObject);
 		TweenToPosition();
 	}
@@ -72,9 +72,8 @@ public class UISmallMessage : MonoBehaviour
 	public void TweenOutOfScreen()
 	{
 		StopCoroutine("DoHideAfterSeconds");
-		iTween.MoveTo(gameObject, iTween.Hash("position", _finalPosition, "time", 1, "ignoretimescale", true));
-		// Destroys after the 1-second tween ends.
-		Invoke("DestroyAfterTime", 1);
+		// Destroys when the 1-second tween ends, in real time as the tween runs.
+		iTween.MoveTo(gameObject, iTween.Hash("position", _finalPosition, "time", 1, "ignoretimescale", true, "oncomplete", "DestroyAfterTime"));
 	}
 
 	private void DestroyAfterTime()

@@ -88,6 +88,7 @@ public class Worker : MonoBehaviour {
 
 	private void MoveToPosition(Transform position){
 		_agent.SetDestination(position.position);
+		StopAllCoroutines(); // ends a walk still in progress, so only one arrival fires
 		StartCoroutine(Goto(position.rotation));
 	}
 

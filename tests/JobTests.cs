@@ -139,6 +139,8 @@ public class ServiceJobs
         s = g.Answer(true);
         Assert.True(s.Has(T("CorrectAnswerTitle")), s.Raw);
         Assert.Equal((1, 1), ((int)d.Save("Alice").Rep(Save.Oil)["QuestionsAnswered"], (int)d.Save("Alice").Rep(Save.Oil)["QuestionsAnsweredCorrectly"]));
+        List<string> cars = s.Cars.Select(c => c.Id).ToList();
+        g.WaitFor(x => x.Cars.Any(c => !cars.Contains(c.Id) && c.Z == 0), 5, "pass-by traffic while the next step runs");
 
         s = g.NextQuestion("Oil");
         Assert.True(s.Has(T("TextNumberOfCorrectAnswers1") + " 2 " + T("TextNumberOfCorrectAnswers2")), s.Raw);

@@ -85,6 +85,21 @@ public class WorkRules
     }
 
     [Fact]
+    public void WorkerSentOnWhileWalkingBack_ArrivesOnce()
+    {
+        using Device d = new Device().Register("Alice");
+        d.EditSave("Alice", s => s["UnlockedDepartments"] = Save.Ints(Save.GasPump, Save.Tire));
+        using Game g = d.Start();
+        g.Play();
+        g.WaitFor(x => x.Usable("ActionUI", "GasPump") && x.Usable("ActionUI", "Tire"), 30, "cars at the gas pump and the tire bay");
+        g.Click("ActionUI", "GasPump");
+        g.WaitFor(x => x.Usable("ActionUI", "GasPump"), 20, "gas pump action after the cooldown");
+        g.Click("ActionUI", "GasPump").Click("ActionUI", "Tire");
+        Assert.Single(g.Send("wait 8"), l => l == "[log] Arrived");
+        Assert.Contains("Jack at Tire", g.Show().Workers);
+    }
+
+    [Fact]
     public void WorkerAtZeroHealth_CantBePicked()
     {
         using Device d = new Device().Register("Alice");
@@ -102,6 +117,8 @@ public class WorkRules
 
     [Theory]
     [InlineData(new[] { true, false }, 180, 100, "375", "20", "(maxed)", 200, 102)] // 0.5 > 40%: 500 x 0.5 x (1 + 100/200); capped at 200
+    [InlineData(new[] { true, false }, 175, 0, "250", "25", "(maxed)", 200, 2)]     // hits the cap exactly
+    [InlineData(new[] { true, false }, 200, 0, "250", "0", "", 200, 2)]             // already at the cap: not maxed again
     [InlineData(new[] { false, false }, 30, 0, "-100", "-30", "", 0, 0)]            // 0 <= 40%: -100 wealth, -50 reputation floored at 0
     public void TaskResult_FortyPercentRule(bool[] answers, int reputation, int expertise,
         string wealthShown, string reputationShown, string maxed, int reputationAfter, int expertiseAfter)
