@@ -81,7 +81,7 @@ public class DisposeArea : MonoBehaviour, IWorkerHandler, IActionUiController, I
         CollectMaterialsButton.SetActive(true);
 
         CapacityImage.fillAmount =
-            (float)_disposedMaterials.Count / (float)Capacity;
+            (float)_disposedMaterials.Count / Capacity;
         if (_disposedMaterials.Count >= Capacity)
         {
             CollectMaterialsButton.GetComponent<Button>().enabled = true;

@@ -55,7 +55,7 @@ public class DisposeAreaALL : MonoBehaviour, IWorkerHandler, IActionUiController
     private void UpdateCapacityImageAndShowCollectButton()
     {
         CapacityImage.fillAmount =
-            (float)_disposedMaterials.Count / (float)Capacity;
+            (float)_disposedMaterials.Count / Capacity;
         // Collection is allowed at any non-empty fill, unlike DisposeArea, which waits for
         // capacity.
         if (_disposedMaterials.Count > 0)

@@ -153,7 +153,7 @@ public class GameManager : MonoBehaviour
 
         AudioListener.pause = !SoundIsOn;
 
-        int defaultLang = 0;
+        int defaultLang = DefaultLanguageIndex;
         if(PlayerPrefs.HasKey("Language"))
         {
             defaultLang = PlayerPrefs.GetInt("Language");
@@ -694,7 +694,7 @@ public class GameManager : MonoBehaviour
         // was. For example, with amount 10, 5 materials and capacity 10, the result is round(10 ×
         // 5 / 10) = 5 per material. A department appearing several times in the list is credited
         // once per entry.
-        int amountPerMaterial = Mathf.RoundToInt((float)amount * (float)disposedMaterials.Count / DisposeAreaALL.Capacity);
+        int amountPerMaterial = Mathf.RoundToInt((float)amount * disposedMaterials.Count / DisposeAreaALL.Capacity);
         foreach (DisposedMaterialSpec materialSpec in disposedMaterials)
         {
             DepartmentToReputation[materialSpec.Material] += amountPerMaterial;
@@ -722,7 +722,7 @@ public class GameManager : MonoBehaviour
         // The amount is scaled the same way as in the increase case. For example, with amount 10,
         // 5 materials and capacity 10, the result is round(10 × 5 / 10) = 5 per material. Each
         // department is floored at zero.
-        int amountPerMaterial = Mathf.RoundToInt((float)amount * (float)disposedMaterials.Count / DisposeAreaALL.Capacity);
+        int amountPerMaterial = Mathf.RoundToInt((float)amount * disposedMaterials.Count / DisposeAreaALL.Capacity);
         foreach (DisposedMaterialSpec materialSpec in disposedMaterials)
         {
             DepartmentToReputation[materialSpec.Material] -= amountPerMaterial;

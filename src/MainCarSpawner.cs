@@ -33,13 +33,11 @@ public class MainCarSpawner : CarSpawner
 
     protected override bool ShouldSpawnMaintenanceCar()
     {
-        var result = false;
         // Needs a free department, the interval to have passed since the last maintenance spawn,
         // and no car still waiting to start moving.
-        result = GameManager.Instance.AllDepartments.Any(dep => dep.IsAvailable())
+        return GameManager.Instance.AllDepartments.Any(dep => dep.IsAvailable())
             && Time.time - _timeOfLastMaintenanceSpawn > _maintenanceSpawnInterval
             && !_carWaitingToStartMoving;
-        return result;
     }
 
     protected override bool ShouldSpawnPassByCar()

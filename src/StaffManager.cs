@@ -42,7 +42,7 @@ public class StaffManager : MonoBehaviour
         {
             // Rebuilds workers from saved specs; existing workers are kept, so calling it twice
             // duplicates them.
-            Worker newWorker = Instantiate(WorkerPrefab as Worker);
+            Worker newWorker = Instantiate(WorkerPrefab);
             newWorker.transform.SetParent(transform, true);
             newWorker.gameObject.SetActive(true);
             newWorker.Initialize(worker);
@@ -173,7 +173,7 @@ public class StaffManager : MonoBehaviour
         // New workers start at health 100 and expertise 0.
         workerSpec.Name = _workerNames[_allWorkers.Count];
         
-        Worker worker= Instantiate(WorkerPrefab as Worker);
+        Worker worker= Instantiate(WorkerPrefab);
         worker.transform.SetParent(transform, true);
         worker.gameObject.SetActive(true);
         worker.Initialize(workerSpec);

@@ -88,7 +88,7 @@ public class UILeaderboard : MonoBehaviour
 
         for (int i = 0; i < itemsToShow.Count; i++)
         {
-            UILeaderboardItem newItem = Instantiate(ItemPrefab) as UILeaderboardItem;
+            UILeaderboardItem newItem = Instantiate(ItemPrefab);
             newItem.gameObject.SetActive(true);
             newItem.transform.SetParent(ItemParent, false);
             newItem.SetInfo(itemsToShow[i], this);

@@ -130,7 +130,7 @@ public class UIShop : MonoBehaviour
 			// Only items whose AffectedTypes contain the selected department get a row.
 			if (!itemsToShow[i].AffectedTypes.Contains(itemTypeSelected))
 				continue;
-			UIShopItem newItem = Instantiate(ItemPrefab) as UIShopItem;
+			UIShopItem newItem = Instantiate(ItemPrefab);
 			newItem.gameObject.SetActive(true);
 			newItem.transform.SetParent(ItemParent, false);
 			newItem.SetInfo(itemsToShow[i], this);

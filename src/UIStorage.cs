@@ -106,7 +106,7 @@ public class UIStorage : MonoBehaviour
 				continue;
 			}
 			Debug.Log("Interested");	
-			UIStorageItem newItem = Instantiate(ItemPrefab) as UIStorageItem;
+			UIStorageItem newItem = Instantiate(ItemPrefab);
 			newItem.gameObject.SetActive(true);
 			newItem.transform.SetParent(ItemParent, false);
 			newItem.SetInfo(itemsToShow[i], this);
