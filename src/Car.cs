@@ -38,7 +38,7 @@ public class Car : MonoBehaviour
     {
         get { return _maintenanceNeeded; }
     }
-    private Department _departmenResponsibletForService;
+    private Department _departmentResponsibleForService;
     private List<CarPath> _pathFollowing;
     private int _pathIndex;
     private Restriction _carMovement;
@@ -80,8 +80,8 @@ public class Car : MonoBehaviour
     {
         _informedControllerOnMoving = false;
         _maintenanceNeeded = section;
-        _departmenResponsibletForService = GameManager.Instance.MaintenaceTypeToDepartment[_maintenanceNeeded];
-        _pathFollowing = _departmenResponsibletForService.PathIn;
+        _departmentResponsibleForService = GameManager.Instance.MaintenaceTypeToDepartment[_maintenanceNeeded];
+        _pathFollowing = _departmentResponsibleForService.PathIn;
         EnterToPathFollowing(0);
     }
 
@@ -213,7 +213,7 @@ public class Car : MonoBehaviour
         else
         {
             _carMovement = null;
-            _departmenResponsibletForService.OnCarArrival(this);
+            _departmentResponsibleForService.OnCarArrival(this);
             // Started by name so that OnServiced can stop it with StopCoroutine by the same name.
             StartCoroutine("WaitAndLeaveIfNotServiced");
         }
@@ -235,7 +235,7 @@ public class Car : MonoBehaviour
         }
         /*== This is when the car is leaving without being serviced==*/
 
-        _departmenResponsibletForService.CarIsLeaving(this, _maintenanceNeeded);
+        _departmentResponsibleForService.CarIsLeaving(this, _maintenanceNeeded);
 
         // GasPump cars that leave unserved are not reported to the GameManager.
         if (_maintenanceNeeded != CarMaintenance.GasPump)
@@ -249,7 +249,7 @@ public class Car : MonoBehaviour
 
     public void MoveOutOfDepartmentWhenFree(bool shouldCheck = true)
     {
-        _pathFollowing = _departmenResponsibletForService.PathOut;
+        _pathFollowing = _departmentResponsibleForService.PathOut;
         ExitToPathFollowing(0, shouldCheck);
     }
 
@@ -262,7 +262,7 @@ public class Car : MonoBehaviour
             if (!_informedDepartmentOfLeaving)
             {
                 _informedDepartmentOfLeaving = true;
-                _departmenResponsibletForService.MakeSectionAvailable(_maintenanceNeeded);
+                _departmentResponsibleForService.MakeSectionAvailable(_maintenanceNeeded);
             }
 
             ExitToPathFollowing(_pathIndex, false);
@@ -272,7 +272,7 @@ public class Car : MonoBehaviour
             _carMovement = null;
             if (!_informedDepartmentOfLeaving)
             {
-                _departmenResponsibletForService.MakeSectionAvailable(_maintenanceNeeded);
+                _departmentResponsibleForService.MakeSectionAvailable(_maintenanceNeeded);
             }
             DoDestroy();
         }

@@ -30,10 +30,10 @@ public class CarwashPlayer
         return playerInfoSpec;
     }
 
-    internal void IncreaseWealthAndSaveData(int wealth)
+    internal void IncreaseWealthAndSaveData(int amount)
     {
         
-        Wealth += wealth;
+        Wealth += amount;
         GameManager.Instance.SaveData();
     }
 
@@ -52,15 +52,15 @@ public class CarwashPlayer
         GameManager.Instance.SaveData();
     }
 
-    internal void SetReputationAndSaveData(int totalRreputation)
+    internal void SetReputationAndSaveData(int totalReputation)
     {
         // Returns early when the value is unchanged, so the save and the leaderboard calls run
         // only on a real change.
-        if (TotalReputation == totalRreputation)
+        if (TotalReputation == totalReputation)
         {
             return;
         }
-        TotalReputation = totalRreputation;
+        TotalReputation = totalReputation;
         GameManager.Instance.SaveData();
         SendReputation();
         SendQuestionsInfo(GameManager.Instance.GetPlayerQuestionsInfo());

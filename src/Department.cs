@@ -198,9 +198,9 @@ public class Department : MonoBehaviour, IWorkerHandler, IActionUiController, IC
         _activeActionUI.gameObject.SetActive(false);
         _carInService.MoveOutOfDepartmentWhenFree(true);
         _carInService.ReadyToExitGarage = true;
-        // Unity's int Range excludes the upper bound, so the index is 1 to 4.
-        int disposeAreaIndex = UnityEngine.Random.Range(1, 5);
-        _worker.GotoDisposeArea(disposeAreaIndex);
+        // Unity's int Range excludes the upper bound, so the waste is 1 to 4.
+        int wasteProduced = UnityEngine.Random.Range(1, 5);
+        _worker.GotoDisposeArea(wasteProduced);
         _worker = null;
     }
 

@@ -188,7 +188,7 @@ public class GameManager : MonoBehaviour
         else
         {
             _uiManagerInstance.DisplayInfo(LanguageManager.GetTextInCurrentLanguage("Loading"));
-            StartCoroutine(WaitForGamesparksToInitializeAndConnect2());
+            StartCoroutine(WaitForGamesparksToInitializeAndAuthenticate());
         }
     }
 
@@ -257,7 +257,7 @@ public class GameManager : MonoBehaviour
         Debug.Log("check internet connection and try again");
     }
 
-    public IEnumerator WaitForGamesparksToInitializeAndConnect2()
+    public IEnumerator WaitForGamesparksToInitializeAndAuthenticate()
     {
         // Authentication gets five one-second tries. If the service is still unavailable after
         // that, the game loads from the local save file, so a player already registered on this
@@ -494,11 +494,11 @@ public class GameManager : MonoBehaviour
     public string GetPlayerQuestionsInfo()
     {
         List<ReputationForDepartment> questionsInfo = new List<ReputationForDepartment>();
-        foreach (var kpv in DepartmentToReputation)
+        foreach (var pair in DepartmentToReputation)
         {
             // The question counters must hold the same keys as the reputation dictionary, or the
             // lookup throws.
-            ReputationForDepartment reputation = new ReputationForDepartment(kpv.Key, kpv.Value, DepartmentToQuestionsAnswered[kpv.Key], DepartmentToQuestionsAnsweredCorrectly[kpv.Key]);
+            ReputationForDepartment reputation = new ReputationForDepartment(pair.Key, pair.Value, DepartmentToQuestionsAnswered[pair.Key], DepartmentToQuestionsAnsweredCorrectly[pair.Key]);
             questionsInfo.Add(reputation);
         }
         return Serializer.SerializePlayerQuestionsData(questionsInfo);
@@ -634,13 +634,13 @@ public class GameManager : MonoBehaviour
             // The gain scales with the correct-answer ratio and the worker's bonus. For example,
             // 50 × 0.8 × 1.0 = 40. The int cast truncates the result. The returned flag is true
             // only when the department reaches the cap on this call.
-            bool didUnlockDepartment = IncreaseReputationForDepartment(worker.Section, (int)(ReputationGainForPerfectTask * worker.CorrectAnswersPercentage() * worker.GetReputationBonus()));
+            bool reachedMaxReputation = IncreaseReputationForDepartment(worker.Section, (int)(ReputationGainForPerfectTask * worker.CorrectAnswersPercentage() * worker.GetReputationBonus()));
             // For example, 500 × 0.8 × 1.0 = 400 coins. Any fraction is dropped by the int cast.
             int reward = (int)(CompleteTaskWealthIncrease * worker.CorrectAnswersPercentage() * worker.WealthBonus());
             _localPlayer.IncreaseWealthAndSaveData(reward);
             _localPlayer.SetReputationAndSaveData(GetTotalReputation());
             worker.GainExpertiseAndSaveData(ExpertiseGainOnTaskCompletedSuccesfully);
-            taskCompletedInfo = new TaskCompletedInfo(reward, GetTotalReputation() - prevTotalReputation, worker.TaskProgress.WasteProduced, worker.TaskProgress.QuestionsAnswered, worker.TaskProgress.QuestionsAnsweredCorrectly, didUnlockDepartment);
+            taskCompletedInfo = new TaskCompletedInfo(reward, GetTotalReputation() - prevTotalReputation, worker.TaskProgress.WasteProduced, worker.TaskProgress.QuestionsAnswered, worker.TaskProgress.QuestionsAnsweredCorrectly, reachedMaxReputation);
         }
         else
         {
@@ -648,14 +648,14 @@ public class GameManager : MonoBehaviour
             int prevTotalReputation = GetTotalReputation();
             // These are whole-number products. For example, 100 × 2 = 200 coins lost when the
             // decrease bonus is 2.
-            int reward = CompleteTasWealthDecrease * worker.WealthDecreaseBonus();
+            int wealthLost = CompleteTasWealthDecrease * worker.WealthDecreaseBonus();
             int reputationLost = ReputationLoseOnTaskFail * worker.ReputationDecreaseBonus();
             ReduceReputationForDepartment(worker.Section, reputationLost);
-            _localPlayer.ReduceWealthAndSaveData(reward);
+            _localPlayer.ReduceWealthAndSaveData(wealthLost);
             _localPlayer.SetReputationAndSaveData(GetTotalReputation());
             worker.GainExpertiseAndSaveData(0);
             // The wealth change is passed as a negative number so the panel can show it as a loss.
-            taskCompletedInfo = new TaskCompletedInfo(-reward, GetTotalReputation() - prevTotalReputation, worker.TaskProgress.WasteProduced, worker.TaskProgress.QuestionsAnswered, worker.TaskProgress.QuestionsAnsweredCorrectly, false);
+            taskCompletedInfo = new TaskCompletedInfo(-wealthLost, GetTotalReputation() - prevTotalReputation, worker.TaskProgress.WasteProduced, worker.TaskProgress.QuestionsAnswered, worker.TaskProgress.QuestionsAnsweredCorrectly, false);
         }
         _uiManagerInstance.UpdateUiInfo(_localPlayer.GetPlayerInfo());
         UIManager.Instance.ShowTaskCompletedPanel(taskCompletedInfo);
@@ -803,9 +803,9 @@ public class GameManager : MonoBehaviour
     internal List<ReputationForDepartment> GetReputationPerDepartment()
     {
         List<ReputationForDepartment> reputations = new List<ReputationForDepartment>();
-        foreach (var kpv in DepartmentToReputation)
+        foreach (var pair in DepartmentToReputation)
         {
-            ReputationForDepartment reputation = new ReputationForDepartment(kpv.Key, kpv.Value, DepartmentToQuestionsAnswered[kpv.Key], DepartmentToQuestionsAnsweredCorrectly[kpv.Key]);
+            ReputationForDepartment reputation = new ReputationForDepartment(pair.Key, pair.Value, DepartmentToQuestionsAnswered[pair.Key], DepartmentToQuestionsAnsweredCorrectly[pair.Key]);
             reputations.Add(reputation);
         }
         return reputations;

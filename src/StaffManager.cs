@@ -125,7 +125,7 @@ public class StaffManager : MonoBehaviour
                 LanguageManager.GetTextInCurrentLanguage("AreYouSureHireWorker") + " " + GetNextWorkerCost(),
                 LanguageManager.GetTextInCurrentLanguage("Yes"),
                 LanguageManager.GetTextInCurrentLanguage("No"),
-                OWorkerHired, OnCancelWorkerHire, false);
+                OnWorkerHired, OnCancelWorkerHire, false);
         }
         else
         {
@@ -141,7 +141,7 @@ public class StaffManager : MonoBehaviour
         
     }
 
-    private void OWorkerHired()
+    private void OnWorkerHired()
     {        
         CreateWorker();
         // Runs after CreateWorker, so the count already includes the new hire and the previous

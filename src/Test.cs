@@ -37,7 +37,7 @@ public class Test : MonoBehaviour {
 
 		// Groups defects by assignee and orders the groups by ascending count: PersonB has 5 and
 		// PersonA has 7.
-		var TESTI = from x in defects
+		var defectsPerAssignee = from x in defects
 			group x by x.AssignedTo into grouped
 			select new
 			{
@@ -47,7 +47,7 @@ public class Test : MonoBehaviour {
 			orderby result.Count
 			select result;
 
-		foreach(var item in TESTI)
+		foreach(var item in defectsPerAssignee)
 		{
 			Debug.Log(item.Assignee + " " + item.Count);
 			Debug.Log(string.Empty);

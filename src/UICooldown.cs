@@ -35,9 +35,9 @@ public class UICooldown : MonoBehaviour
     /// <summary>
     /// Must run before StartCountdown; a zero duration completes on the first frame.
     /// </summary>
-    public void SetController(ICooldownUiController department, float duration, string workerName = null)
+    public void SetController(ICooldownUiController controller, float duration, string workerName = null)
     {
-        _controller = department;
+        _controller = controller;
         _duration = duration;
         _workerName = workerName;
     }

@@ -327,7 +327,7 @@ public class UIManager : MonoBehaviour
     /// An active previous message slides out so new ones don't stack; each message is a new clone
     /// that hides itself after the given seconds.
     /// </summary>
-    internal void ShowSmallMessageAndHideAfterTime(string header, string title, int seconds)
+    internal void ShowSmallMessageAndHideAfterTime(string header, string body, int seconds)
     {
         if (_lastSmallMessageDisplayed != null && _lastSmallMessageDisplayed.isActiveAndEnabled)
         {
@@ -335,7 +335,7 @@ public class UIManager : MonoBehaviour
         }
         var smallMessage = Instantiate(SmallMessagePanel);
         smallMessage.transform.SetParent(transform, false);
-        smallMessage.SetContent(header, title);
+        smallMessage.SetContent(header, body);
         smallMessage.gameObject.SetActive(true);
         smallMessage.HideAfterSeconds(seconds);
         _lastSmallMessageDisplayed = smallMessage;
@@ -345,18 +345,18 @@ public class UIManager : MonoBehaviour
     /// Same as the small message but keeps its own last instance, so the two kinds never replace
     /// each other.
     /// </summary>
-    internal void ShowBigMessageAndHideAfterTime(string header, string title, int seconds)
+    internal void ShowBigMessageAndHideAfterTime(string header, string body, int seconds)
     {
         if (_lastBigMessageDisplayed != null && _lastBigMessageDisplayed.isActiveAndEnabled)
         {
             _lastBigMessageDisplayed.TweenOutOfScreen();
         }
-        var smallMessage = Instantiate(BigMessagePanel);
-        smallMessage.transform.SetParent(transform, false);
-        smallMessage.SetContent(header, title);
-        smallMessage.gameObject.SetActive(true);
-        smallMessage.HideAfterSeconds(seconds);
-        _lastBigMessageDisplayed = smallMessage;
+        var bigMessage = Instantiate(BigMessagePanel);
+        bigMessage.transform.SetParent(transform, false);
+        bigMessage.SetContent(header, body);
+        bigMessage.gameObject.SetActive(true);
+        bigMessage.HideAfterSeconds(seconds);
+        _lastBigMessageDisplayed = bigMessage;
     }
 
     /// <summary>

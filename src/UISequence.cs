@@ -49,9 +49,9 @@ public class UISequence : MonoBehaviour
 		// Walks backwards so removing entries does not shift the ones still to visit.
 		for (int i = _createdButtonItems.Count - 1; i >= 0; i--)
 		{
-			UISequenceButton Item = _createdButtonItems[i];
+			UISequenceButton item = _createdButtonItems[i];
 			_createdButtonItems.Remove(_createdButtonItems[i]);
-			Destroy(Item.gameObject);
+			Destroy(item.gameObject);
 		}
 		Scroll.verticalNormalizedPosition = 1f;
 		QuestionScroll1.verticalNormalizedPosition = 1f;
@@ -128,19 +128,19 @@ public class UISequence : MonoBehaviour
 
 		// Draws answers from a copy without replacement, so every answer appears exactly once in
 		// random order; an empty answer list creates no buttons.
-		List<AnswerSpec> _answersCopy = new List<AnswerSpec>(questionSpec.Answers);
+		List<AnswerSpec> answersCopy = new List<AnswerSpec>(questionSpec.Answers);
 		for (int i = 0, max = questionSpec.Answers.Count; i < max; i++)
 		{
-			int randomAnswer = UnityEngine.Random.Range(0, _answersCopy.Count);
+			int randomAnswer = UnityEngine.Random.Range(0, answersCopy.Count);
 			// A non-null Icon picks the image prefab even when no sprite matches, in which case
 			// the image is left null.
-			if (_answersCopy[randomAnswer].Icon != null)
+			if (answersCopy[randomAnswer].Icon != null)
 			{
 				// try to find sprite for name
 				Sprite icon = null;
 				foreach (ImageNames imageName in StringsToImages)
 				{
-					if (imageName.Name.Trim().Equals(_answersCopy[randomAnswer].Icon.Trim()))
+					if (imageName.Name.Trim().Equals(answersCopy[randomAnswer].Icon.Trim()))
 					{
 						icon = imageName.Image;
 						break;
@@ -149,9 +149,9 @@ public class UISequence : MonoBehaviour
 				UISequenceButton newAnswer = Instantiate(ImageButtonPrefab);
 				newAnswer.transform.SetParent(ButtonsParent);
 				newAnswer.transform.localScale = Vector3.one;
-				newAnswer.Initialize(_answersCopy[randomAnswer], icon, this);
+				newAnswer.Initialize(answersCopy[randomAnswer], icon, this);
 				newAnswer.gameObject.SetActive(true);
-				_answersCopy.RemoveAt(randomAnswer);
+				answersCopy.RemoveAt(randomAnswer);
 				_createdButtonItems.Add(newAnswer);
 			}
 			else
@@ -159,9 +159,9 @@ public class UISequence : MonoBehaviour
 				UISequenceButton newAnswer = Instantiate(ButtonPrefab);
 				newAnswer.transform.SetParent(ButtonsParent);
 				newAnswer.transform.localScale = Vector3.one;
-				newAnswer.Initialize(_answersCopy[randomAnswer], this);
+				newAnswer.Initialize(answersCopy[randomAnswer], this);
 				newAnswer.gameObject.SetActive(true);
-				_answersCopy.RemoveAt(randomAnswer);
+				answersCopy.RemoveAt(randomAnswer);
 				_createdButtonItems.Add(newAnswer);
 			}
 		}

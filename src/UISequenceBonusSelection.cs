@@ -12,7 +12,7 @@ public class UISequenceBonusSelection : MonoBehaviour
 	public RectTransform ItemParent;
 	public ScrollRect Scroll;
 
-	private List<UIBonusItem> _createdStorageItems = new List<UIBonusItem>();
+	private List<UIBonusItem> _createdBonusItems = new List<UIBonusItem>();
 	private List<ItemSpec> _itemsSelected;
 
 	internal void Initialize(CarMaintenance serviceType)
@@ -29,10 +29,10 @@ public class UISequenceBonusSelection : MonoBehaviour
 
 	public void DisplayItems(CarMaintenance itemTypeSelected)
 	{
-		List<ItemBought> _items = GameManager.Instance.GetPlayerItems();
+		List<ItemBought> items = GameManager.Instance.GetPlayerItems();
 
 		// Items whose spec does not list the department among its AffectedTypes are skipped.
-		foreach (ItemBought item in _items)
+		foreach (ItemBought item in items)
 		{
 			// needs to target the same department
 			if (!GameManager.Instance.GetItemSpecFromId(item.ItemSpecId).AffectedTypes.Contains(itemTypeSelected))
@@ -43,18 +43,18 @@ public class UISequenceBonusSelection : MonoBehaviour
 			newItem.gameObject.SetActive(true);
 			newItem.transform.SetParent(ItemParent, false);
 			newItem.SetInfo(GameManager.Instance.GetItemSpecFromId(item.ItemSpecId), this);
-			_createdStorageItems.Add(newItem);
+			_createdBonusItems.Add(newItem);
 		}
 		ResetScroll();
 	}
 
 	private void ClearAllItems()
 	{
-		for (int i = _createdStorageItems.Count - 1; i >= 0; i--)
+		for (int i = _createdBonusItems.Count - 1; i >= 0; i--)
 		{
-			UIBonusItem Item = _createdStorageItems[i];
-			_createdStorageItems.RemoveAt(i);
-			Destroy(Item.gameObject);
+			UIBonusItem item = _createdBonusItems[i];
+			_createdBonusItems.RemoveAt(i);
+			Destroy(item.gameObject);
 		}
 		ResetScroll();
 	}

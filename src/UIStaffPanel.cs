@@ -20,9 +20,9 @@ public class UIStaffPanel : MonoBehaviour
 	{
 		for (int i = _createdStaffItems.Count - 1; i >= 0; i--)
 		{
-			UIStaffButton Item = _createdStaffItems[i];
+			UIStaffButton item = _createdStaffItems[i];
 			_createdStaffItems.Remove(_createdStaffItems[i]);
-			Destroy(Item.gameObject);
+			Destroy(item.gameObject);
 		}
 	}
 
@@ -40,18 +40,18 @@ public class UIStaffPanel : MonoBehaviour
 
 		for (int i = _createdStaffItems.Count - 1; i >= 0; i--)
 		{
-			UIStaffButton Item = _createdStaffItems[i];
+			UIStaffButton item = _createdStaffItems[i];
 			_createdStaffItems.Remove(_createdStaffItems[i]);
-			Destroy(Item.gameObject);
+			Destroy(item.gameObject);
 		}
 		_workersCount = list.Count;
 		for (int i = 0; i < list.Count; i++)
 		{
-			UIStaffButton newInventoryItem = Instantiate(StaffPrefab);
-			newInventoryItem.gameObject.SetActive(true);
-			newInventoryItem.transform.SetParent(StaffParent, false);
-			newInventoryItem.Initialize(list[i], this);
-			_createdStaffItems.Add(newInventoryItem);
+			UIStaffButton newStaffButton = Instantiate(StaffPrefab);
+			newStaffButton.gameObject.SetActive(true);
+			newStaffButton.transform.SetParent(StaffParent, false);
+			newStaffButton.Initialize(list[i], this);
+			_createdStaffItems.Add(newStaffButton);
 		}
 
 		// With exactly four workers the buy button is hidden; nothing here shows it again.

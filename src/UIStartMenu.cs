@@ -82,9 +82,9 @@ public class UIStartMenu : MonoBehaviour
         GameManager.Instance.OnResumeGameButtonClicked();
     }
 
-    public void ShowInformation(string loginError)
+    public void ShowInformation(string information)
     {
-        InformationText.text = loginError;
+        InformationText.text = information;
         InformationPanel.SetActive(true);
     }
 
